@@ -37,9 +37,9 @@ namespace TableauHyper
         {
             var importConfig = new ImportConfig(filePath, cancellationToken);
             var importDriver = DriverFactory.GetImportDriver();
-            // This call blocks until the import finishes; a failure in the task surfaces wrapped
-            // in an AggregateException.
-            return importDriver.ImportAsync(importConfig).Result;
+            // This call blocks until the import finishes; a failure in the task, a cancellation
+            // too, surfaces as its own exception.
+            return importDriver.ImportAsync(importConfig).GetAwaiter().GetResult();
         }
     }
 }

@@ -40,7 +40,7 @@ namespace TableauHyper {
 				// executes inside the constructor, still within this try block.
 				var columns = document.Descendants("Column").Select(c => { cancellationToken.ThrowIfCancellationRequested(); return ColumnMetadata.Parse(c); });
 				return new TableMetadata(schema, name, columns);
-			} catch(Exception ex) {
+			} catch(Exception ex) when(!(ex is OperationCanceledException)) {
 				// Only the outer message is kept, so inner exception messages are not printed by
 				// ExitWithError.
 				throw new Exception("Can't read metadata from file. " + ex.Message);

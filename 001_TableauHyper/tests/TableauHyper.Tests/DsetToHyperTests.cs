@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using TordaNix.Data;
 using Xunit;
 
@@ -124,6 +126,19 @@ namespace Tests
             Assert.Equal(2, exitCode);
             Assert.Contains(message, output);
             Assert.False(File.Exists(Path.Combine(_dir, "out.hyper")));
+        }
+
+        [Theory]
+        [InlineData("<Column><Name>Text</Name><Type>Text</Type></Column>")]
+        [InlineData("")]
+        public void ReportsCancellationWhileReadingMetadataOrDset(string columnsXml)
+        {
+            _WriteEveryCellKindInEveryColumn();
+            File.WriteAllText(Path.Combine(_dir, "meta.xml"), "<Table>" + columnsXml + "</Table>");
+            var options = new TableauHyper.DsetToHyperCommandOptions(new Dictionary<string, string> {
+                { "InputFile", "in.dset" }, { "OutputFile", "out.hyper" }, { "MetadataFile", "meta.xml" } }, _dir);
+
+            Assert.ThrowsAny<OperationCanceledException>(() => TableauHyper.DsetToHyperCommand.Execute(options, new CancellationToken(true)));
         }
     }
 }
