@@ -52,7 +52,6 @@ namespace TableauHyper
                 if (!String.IsNullOrWhiteSpace(options["CancellationEventName"]))
                 {
                     this.CancellationEventName = options["CancellationEventName"];
-                    return;
                 }
                 else
                 {
