@@ -147,7 +147,7 @@ namespace TableauHyper
                                     inserter.Add(Convert.ToDouble(column.GetNumber(rowIndex).Value));
                                     break;
                                 case TypeTag.Numeric:
-                                    inserter.Add(Convert.ToDecimal(column.GetNumber(rowIndex).Value));
+                                    inserter.Add(column.GetNumber(rowIndex).Value);
                                     break;
                                 case TypeTag.Date:
                                     inserter.Add(_DecimalToDate(column.GetNumber(rowIndex).Value));
