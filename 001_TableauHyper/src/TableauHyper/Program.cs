@@ -14,10 +14,10 @@ namespace TableauHyper {
 				string dir = AppDomain.CurrentDomain.BaseDirectory;
 
 				// Parse command line arguments
-				var (mode, namedArgs) = ParametersParser.Parse(args);
+				var (command, namedArgs) = ParametersParser.Parse(args);
 
 				// Parse and validate options and configure the operation for the specified command
-				var commandOptions = CommandOptionsBase.ResolveCommandOptions(mode, namedArgs, dir);
+				var commandOptions = CommandOptionsBase.ResolveCommandOptions(command, namedArgs, dir);
 
 				// Run the resolved command
 				RunWithCancellation(commandOptions.CancellationEventName, commandOptions.ParentProcessId, cancellationToken => {
